@@ -344,7 +344,7 @@ namespace Jalrerel.ReportUI
 
                 Report report = new Report();
                 report.Baselines.Add(app.Data.CurrentBaseline);
-                ReportBuilder.BuildReport(app, report, path, template);
+                ReportBuilder.BuildReport(app, report, template, path);
             }
 
             if (message.Command.Equals("save-state"))

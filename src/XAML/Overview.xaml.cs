@@ -3,9 +3,6 @@ namespace Jalrerel.ReportUI.XAML
     #region Using Directives
 
     using Jalrerel.PluginSDK.DataModel;
-    using NETXPF.Library.Log;
-    using NETXPF.Library.NETReflect;
-    using NETXPF.WPF.AttributedUI;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -8,8 +8,6 @@ namespace Jalrerel.ReportUI.XAML
     using System.Windows;
     using System.Windows.Media;
     using Jalrerel.PluginSDK.DataModel;
-    using NETXPF.Library.NETReflect;
-    using NETXPF.WPF.AttributedUI;
     using Jalrerel.PluginSDK;
     using PluginSDK;
     
