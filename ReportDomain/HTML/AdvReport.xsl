@@ -1,7 +1,7 @@
 <?xml version="1.0" encoding="utf-8"?>
 <!-- The overview report: each system's results whose ID is under 10, the result charts and the system grades. -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
-  <xsl:output method="html" encoding="utf-8"/>
+  <xsl:output method="html" encoding="utf-8" indent="no"/>
   <xsl:variable name="results" select="/Report/Baselines/Baseline[1]/Results/CompositeResult[ID &lt; 10]"/>
   <xsl:template match="/Report">
     <html>

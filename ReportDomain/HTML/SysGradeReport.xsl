@@ -1,7 +1,7 @@
 <?xml version="1.0" encoding="utf-8"?>
 <!-- The system grade report: each grade of the report's system, its weakest component and its description. -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
-  <xsl:output method="html" encoding="utf-8"/>
+  <xsl:output method="html" encoding="utf-8" indent="no"/>
   <xsl:template match="/Report">
     <xsl:variable name="system" select="Baselines/Baseline[1]"/>
     <html>
