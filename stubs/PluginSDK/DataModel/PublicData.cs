@@ -71,7 +71,7 @@ namespace Jalrerel.PluginSDK.DataModel
                 new[] { "OS Revision", Environment.OSVersion.VersionString },
                 new[] { "OSBitCount", Environment.Is64BitOperatingSystem ? "64" : "32" },
                 new[] { "Attribute.DeviceDescription", Environment.ProcessorCount + " x " + RuntimeInformation.ProcessArchitecture + " processors" },
-                new[] { "Machine Name", Environment.MachineName },
+                new[] { "Computer Name", Environment.MachineName },
             };
             for (int i = 0; i < values.Length; i++)
             {
