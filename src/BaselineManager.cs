@@ -73,9 +73,9 @@ namespace Jalrerel.ReportUI {
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
                 foreach (string fileName in dialog.FileNames) {
                     Plugin.Application.WriteLog("Importing baseline: " + fileName);
-                    Stream stream = File.OpenRead(fileName);
-                    Baseline baseline = BaselineLoader.LoadBaseline(stream);
-                    stream.Close();
+                    Baseline baseline;
+                    using (Stream stream = File.OpenRead(fileName))
+                        baseline = BaselineLoader.LoadBaseline(stream);
                     if (!Plugin.Application.Data.BaselineLibrary.ContainsKey(baseline.GUID)) {
                         Plugin.Application.Data.BaselineLibrary.Add(baseline.GUID, new BaselineLibraryItem {
                             System = baseline,

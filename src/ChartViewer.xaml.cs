@@ -4,7 +4,7 @@
  * constructor fills the tree and selects the first result, which fires the selection handler so a
  * chart appears at once. The Loaded handler can close the window again when the trial lock
  * applies. Saving renders whatever the chart panel holds at 1.5 times screen resolution and picks
- * the encoder from the chosen file's extension.
+ * the encoder from the chosen file's extension, PNG for any other extension.
  */
 using System;
 using System.Windows;
@@ -106,7 +106,7 @@ namespace Jalrerel.ReportUI
                     encoder = new GifBitmapEncoder();
                 else if (extention == ".png")
                     encoder = new PngBitmapEncoder();
-                else if (extention == ".jpg")
+                else if (extention == ".jpg" || extention == ".jpeg")
                 {
                     JpegBitmapEncoder je = new JpegBitmapEncoder();
                     je.QualityLevel = 96;
@@ -114,12 +114,13 @@ namespace Jalrerel.ReportUI
                 }
                 else if (extention == ".bmp")
                     encoder = new BmpBitmapEncoder();
+                else
+                    encoder = new PngBitmapEncoder();
 
                 encoder.Frames.Add(BitmapFrame.Create(bmp));
 
-                Stream stream = File.Create(file);
-                encoder.Save(stream);
-                stream.Close();
+                using (Stream stream = File.Create(file))
+                    encoder.Save(stream);
             }
         }
 

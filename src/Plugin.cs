@@ -333,7 +333,15 @@ namespace Jalrerel.ReportUI
             if (message.Command.Equals("db-open"))
             {
                 string file = message.Param("location");
-                BaselineLoader.SaveCurrentBaseline(app, file);
+                Baseline baseline;
+                using (Stream stream = File.OpenRead(file))
+                    baseline = BaselineLoader.LoadBaseline(stream);
+                // As in the baseline manager's import, a baseline the library does not hold yet is added.
+                if (!app.Data.BaselineLibrary.ContainsKey(baseline.GUID))
+                {
+                    app.Data.BaselineLibrary.Add(baseline.GUID, new BaselineLibraryItem { System = baseline, ShowInReport = false });
+                    app.Data.SaveLibrary();
+                }
             }
             
             //Generate Report
@@ -354,9 +362,8 @@ namespace Jalrerel.ReportUI
                 Report report = new Report();
                 report.Baselines.Add(app.Data.CurrentBaseline);
                 // File.Create overwrites any existing file at that location.
-                Stream stream = File.Create(file);
-                ReportBuilder.SaveReport(stream, report);
-                stream.Close();
+                using (Stream stream = File.Create(file))
+                    ReportBuilder.SaveReport(stream, report);
             }
         }
 

@@ -100,9 +100,8 @@ namespace Jalrerel.ReportUI
             jpgEncoder.QualityLevel = 96;
             jpgEncoder.Frames.Add(System.Windows.
                 Media.Imaging.BitmapFrame.Create(rtb));
-            System.IO.Stream sd = System.IO.File.Create(file);
-            jpgEncoder.Save(sd);
-            sd.Close();
+            using (System.IO.Stream sd = System.IO.File.Create(file))
+                jpgEncoder.Save(sd);
         }
 
         public void BuildGraphs(string destinationPath)

@@ -1,6 +1,7 @@
 using Jalrerel.PluginSDK.DataModel;
 using Jalrerel.PluginSDK;
 using NETXPF.Library;
+using System.Linq;
 using System.Windows.Media;
 
 namespace Jalrerel.ReportUI.Charts
@@ -17,7 +18,8 @@ namespace Jalrerel.ReportUI.Charts
             BarChart bc = new BarChart();
             var grid = bc.chartGrid;
             grid.Background = new LinearGradientBrush(new GradientStopCollection { new GradientStop(Colors.White, 0), new GradientStop(Colors.LightBlue, 2) });
-            CompositeResult sar = Plugin.Application.Data.CurrentBaseline.FindResult(resultID);
+            CompositeResult sar = Plugin.Application.Data.CurrentBaseline.FindResult(resultID)
+                ?? report.Baselines.Select(b => b.FindResult(resultID)).First(r => r != null);
             Result result = sar.Root;
             var name = sar.Header;
             var unit = result.Unit;

@@ -18,11 +18,11 @@ namespace Jalrerel.ReportUI.XAML
                 if(((string)parameter).StartsWith("SD:"))
                 {
                     int sd = int.Parse(((string)parameter)[3] + "");
-                    return NETXPF.Library.Format.FormatSigDigits((double)value, sd);
+                    return NETXPF.Library.Format.FormatSigDigits(System.Convert.ToDouble(value), sd);
                 }
                 return string.Format(culture, (string)parameter, value);
             }
-            return (value.ToString());
+            return (System.Convert.ToString(value));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, 

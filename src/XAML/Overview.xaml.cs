@@ -173,7 +173,7 @@ namespace Jalrerel.ReportUI.XAML
                 titleOsNameLabel.SetValue(Grid.ColumnProperty, 0);
 
                 TextBlock osNameData = new TextBlock();
-                osNameData.Text = item.Baseline.DateStamp.ToLongDateString();
+                osNameData.Text = item.Baseline.FindSysInfo("Profile_Name", "Processor Dispatch", 0, "OS Revision").Value;
                 osNameData.TextWrapping = TextWrapping.WrapWithOverflow;
                 osNameData.Margin = new Thickness(2);
                 osNameData.SetValue(Grid.RowProperty, 0);

@@ -173,7 +173,7 @@ namespace Jalrerel.ReportUI.XAML
                     }
                 }
 
-                if (GradeGrid.Children.Count > 1)
+                if (cnt > 1)
                 {
                     GradeGrid.Visibility = Visibility.Visible;
                 }
