@@ -9,7 +9,6 @@ namespace Jalrerel.ReportUI.XAML
     using System.Windows.Media;
     using Jalrerel.PluginSDK.DataModel;
     using Jalrerel.PluginSDK;
-    using PluginSDK;
     
     #endregion
 
@@ -80,7 +79,7 @@ namespace Jalrerel.ReportUI.XAML
                     {
                         double grade = sysCalc.SystemGrade;
                         double weak = sysCalc.LowestComponentGrade;
-                        int weakCnt = sysCalc.ComponentWithLowestGrade;
+                        int weakID = sysCalc.ComponentWithLowestGrade;
 
                         if (grade > Double.Epsilon)
                         {
@@ -93,47 +92,47 @@ namespace Jalrerel.ReportUI.XAML
                             gradeNameLabel.SetValue(Grid.RowProperty, cnt);
                             gradeNameLabel.SetValue(Grid.ColumnProperty, 0);
 
-                            TextBlock gradeLabel2 = new TextBlock();
-                            gradeLabel2.Text = grade.ToString(Constants.GradeFormat);
-                            gradeLabel2.Margin = new Thickness(4);
-                            gradeLabel2.FontSize = 14.0;
-                            gradeLabel2.FontWeight = FontWeights.Medium;
-                            gradeLabel2.SetValue(Grid.RowProperty, cnt);
-                            gradeLabel2.SetValue(Grid.ColumnProperty, 1);
+                            TextBlock gradeValueLabel = new TextBlock();
+                            gradeValueLabel.Text = grade.ToString(Constants.GradeFormat);
+                            gradeValueLabel.Margin = new Thickness(4);
+                            gradeValueLabel.FontSize = 14.0;
+                            gradeValueLabel.FontWeight = FontWeights.Medium;
+                            gradeValueLabel.SetValue(Grid.RowProperty, cnt);
+                            gradeValueLabel.SetValue(Grid.ColumnProperty, 1);
 
-                            gradeLabel2.Foreground = new SolidColorBrush(Color.FromRgb(0, 144, 0));
+                            gradeValueLabel.Foreground = new SolidColorBrush(Color.FromRgb(0, 144, 0));
                             if (grade < 8.0)
                             {
-                                gradeLabel2.Foreground = new SolidColorBrush(Color.FromRgb(128, 160, 0));
+                                gradeValueLabel.Foreground = new SolidColorBrush(Color.FromRgb(128, 160, 0));
                             }
                             if (grade < 7.0)
                             {
-                                gradeLabel2.Foreground = new SolidColorBrush(Color.FromRgb(224, 128, 0));
+                                gradeValueLabel.Foreground = new SolidColorBrush(Color.FromRgb(224, 128, 0));
                             }
                             if (grade < 6.0)
                             {
-                                gradeLabel2.Foreground = new SolidColorBrush(Color.FromRgb(224, 0, 0));
+                                gradeValueLabel.Foreground = new SolidColorBrush(Color.FromRgb(224, 0, 0));
                             }
                             if (grade < 5.0)
                             {
-                                gradeLabel2.Foreground = new SolidColorBrush(Color.FromRgb(224, 0, 128));
+                                gradeValueLabel.Foreground = new SolidColorBrush(Color.FromRgb(224, 0, 128));
                             }
 
                             TextBlock weakestLabel = new TextBlock();
                             weakestLabel.Text = Properties.Resources.Na;
                             weakestLabel.Margin = new Thickness(4);
                             weakestLabel.FontWeight = FontWeights.Medium;
-                            if (weakCnt >= 0 && weak < 8.0)
+                            if (weakID >= 0 && weak < 8.0)
                             {
                                 string weakHeader = Properties.Resources.Unknown;
 
-                                if (info.FindResult(weakCnt) != null)
-                                    weakHeader = info.FindResult(weakCnt).Header;
-                                if (weakCnt == 3 || weakCnt == 4)
+                                if (info.FindResult(weakID) != null)
+                                    weakHeader = info.FindResult(weakID).Header;
+                                if (weakID == 3 || weakID == 4)
                                     weakHeader = Properties.Resources.PhysicalMemory;
-                                if (weakCnt == 1)
+                                if (weakID == 1)
                                     weakHeader = Properties.Resources.Windows;
-                                if (weakCnt == 128)
+                                if (weakID == 128)
                                     weakHeader = Properties.Resources.Disk;
                                 weakestLabel.Text = weakHeader + " (" + weak.ToString(Constants.GradeFormat) + ")";
                             }
@@ -155,18 +154,18 @@ namespace Jalrerel.ReportUI.XAML
                                 weakestLabel.Foreground = new SolidColorBrush(Color.FromRgb(224, 0, 128));
                             }
                             
-                            TextBlock descLabel2 = new TextBlock();
-                            descLabel2.Text = sysCalc.GradeDescription;
-                            descLabel2.Margin = new Thickness(4);
-                            descLabel2.TextWrapping = TextWrapping.WrapWithOverflow;
-                            descLabel2.TextTrimming = TextTrimming.CharacterEllipsis;
-                            descLabel2.SetValue(Grid.RowProperty, cnt);
-                            descLabel2.SetValue(Grid.ColumnProperty, 3);
+                            TextBlock descValueLabel = new TextBlock();
+                            descValueLabel.Text = sysCalc.GradeDescription;
+                            descValueLabel.Margin = new Thickness(4);
+                            descValueLabel.TextWrapping = TextWrapping.WrapWithOverflow;
+                            descValueLabel.TextTrimming = TextTrimming.CharacterEllipsis;
+                            descValueLabel.SetValue(Grid.RowProperty, cnt);
+                            descValueLabel.SetValue(Grid.ColumnProperty, 3);
 
                             GradeGrid.Children.Add(gradeNameLabel);
-                            GradeGrid.Children.Add(gradeLabel2);
+                            GradeGrid.Children.Add(gradeValueLabel);
                             GradeGrid.Children.Add(weakestLabel);
-                            GradeGrid.Children.Add(descLabel2);
+                            GradeGrid.Children.Add(descValueLabel);
 
                             cnt += 1;
                         }
