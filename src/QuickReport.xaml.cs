@@ -45,32 +45,32 @@ namespace Jalrerel.ReportUI
             }
             ReportTabs.SelectedIndex = 0;
 
-            ReportTabs.SelectionChanged += this.Indexing_SelectionChanged;
-            Plugin.Application.Data.CurrentReportChanged += Indexing_LibraryChanged;
-            this.PrimaryButton.Click += Indexing_SaveClick;
-            this.SecondaryButton.Click += Indexing_ExportClick;
-            this.Loaded += Indexing_Loaded;
-            Plugin.Application.Window.Closing += Indexing_Closing;
+            ReportTabs.SelectionChanged += this.ReportTabs_SelectionChanged;
+            Plugin.Application.Data.CurrentReportChanged += Data_CurrentReportChanged;
+            this.SaveAsButton.Click += SaveAsButton_Click;
+            this.ExportButton.Click += ExportButton_Click;
+            this.Loaded += QuickReport_Loaded;
+            Plugin.Application.Window.Closing += Window_Closing;
         }
 
-        private void Indexing_ExportClick(object sender, RoutedEventArgs e)
+        private void ExportButton_Click(object sender, RoutedEventArgs e)
         {
             JalrerelCommand.Find(Plugin.Application.Window.MenuCommands, "Indexing.Export").DoExecute();
         }
 
-        private void Indexing_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             isClosing = true;
 
             listItems.Clear();
         }
 
-        private void Indexing_Loaded(object sender, RoutedEventArgs e)
+        private void QuickReport_Loaded(object sender, RoutedEventArgs e)
         {
-            Indexing_ListChanged();
+            RefreshSelectedView();
         }
 
-        private void Indexing_SaveClick(object sender, RoutedEventArgs e)
+        private void SaveAsButton_Click(object sender, RoutedEventArgs e)
         {
             JalrerelCommand.Find(Plugin.Application.Window.MenuCommands, "Indexing.SaveAs").DoExecute();
         }
@@ -255,33 +255,33 @@ namespace Jalrerel.ReportUI
             }
         }
 
-        private void Indexing_LibraryChanged(object sender, EventArgs e)
+        private void Data_CurrentReportChanged(object sender, EventArgs e)
         {
-            Indexing_LibraryUpdated();
+            RefreshAllViews();
         }
 
-        private void Indexing_LibraryUpdated()
+        private void RefreshAllViews()
         {
             if (!isClosing)
             {
-                this.Dispatcher.Invoke(new Action<string>(Indexing_ListChange), 
+                this.Dispatcher.Invoke(new Action<string>(RefreshAllViews), 
                                        System.Windows.Threading.DispatcherPriority.Normal,
                                        string.Empty);
             }
         }
 
-        private void Indexing_ListChanged()
+        private void RefreshSelectedView()
         {
             if (!isClosing)
             {
-                this.Dispatcher.Invoke(new Action<string>(Indexing_ListChanged),
+                this.Dispatcher.Invoke(new Action<string>(RefreshSelectedView),
                                        System.Windows.Threading.DispatcherPriority.Normal,
                                        string.Empty);
             }
         }
 
-        private void Indexing_SelectionChanged(object sender, 
-                                               System.Windows.Controls.SelectionChangedEventArgs e)
+        private void ReportTabs_SelectionChanged(object sender, 
+                                                System.Windows.Controls.SelectionChangedEventArgs e)
         {
             if (e.OriginalSource != ReportTabs)
             {
@@ -318,8 +318,8 @@ namespace Jalrerel.ReportUI
             ReportTabs.SelectedIndex = index;
         }
 
-        private void Indexing_SelectedSystemChanged(object sender, 
-                                                    System.Windows.Controls.SelectionChangedEventArgs e)
+        private void SystemList_SelectionChanged(object sender, 
+                                                System.Windows.Controls.SelectionChangedEventArgs e)
         {
             if (SystemList.SelectedIndex >= 0)
             {
@@ -350,9 +350,9 @@ namespace Jalrerel.ReportUI
 
         private void RemoveFromCompare_Click(object sender, RoutedEventArgs e)
         {
-            object fl = ((Button)sender).DataContext;
-            ((QListItem)fl).Item.ShowInReport = false;
-            Plugin.Application.WriteLog("Remove From Compare : " + ((QListItem)fl).Item.System.Name);
+            QListItem item = (QListItem)((Button)sender).DataContext;
+            item.Item.ShowInReport = false;
+            Plugin.Application.WriteLog("Remove From Compare : " + item.Item.System.Name);
 
             Plugin.Application.Data.SaveLibrary();
         }
@@ -374,7 +374,7 @@ namespace Jalrerel.ReportUI
         }
 
 
-        private void Indexing_ListChange(string nothing)
+        private void RefreshAllViews(string nothing)
         {
             string s = string.Empty;
             if (SystemList.SelectedIndex >= 0)
@@ -411,7 +411,7 @@ namespace Jalrerel.ReportUI
             }
         }
 
-        private void Indexing_ListChanged(string nothing)
+        private void RefreshSelectedView(string nothing)
         {
             string s = string.Empty;
             if (SystemList.SelectedIndex >= 0)
@@ -426,7 +426,7 @@ namespace Jalrerel.ReportUI
             {
                 if (itr.ShowInReport)
                 {
-                    listItems.Add(new QuickReport.QListItem() { Item = itr, Name = itr.System.Name });
+                    listItems.Add(new QListItem() { Item = itr, Name = itr.System.Name });
                     if (itr.System.GUID.Equals(s))
                     {
                         SystemList.SelectedIndex = y;
