@@ -21,14 +21,14 @@ namespace Jalrerel.ReportUI.XAML
         DataModel.SystemInfoItem _goToItem;
         bool _isSearching;
 
-        ProgressWindow pWin;
+        ProgressWindow progressWindow;
 
         public SysInfo()
         {
             InitializeComponent();
         }
 
-        void Lst_Systems_SelectedItemChanged(string guid)
+        void ShowSystem(string guid)
         {
             if (guid != null ? guid.Equals(_lastSelected) : _lastSelected == null)
             {
@@ -36,38 +36,38 @@ namespace Jalrerel.ReportUI.XAML
             }
             _lastSelected = guid;
             topicTree.Items.Clear();
-            Lst_Items_SelectedItemChanged(null);
+            ShowItems(null);
 
             if (_lastSelected != null)
             {
                 var bData = Plugin.Application.Data.BaselineLibrary[_lastSelected].System;
-                var hash = new Dictionary<string, TreeViewItem>();
-                var hash_cat = new Dictionary<string, TreeViewItem>();
+                var topicItems = new Dictionary<string, TreeViewItem>();
+                var categoryItems = new Dictionary<string, TreeViewItem>();
 
-                var itmAll = new TreeViewItem
+                var allInfoItem = new TreeViewItem
                 {
                     Header = ReportUI.Resources.ITM_ALL
                 };
-                var itemAll = new TreeViewItem
+                var summaryItem = new TreeViewItem
                 {
                     Header = ReportUI.Resources.ITEM_ALL,
                 };
-                itmAll.Items.Add(itemAll);
+                allInfoItem.Items.Add(summaryItem);
 
-                hash.Add(ReportUI.Resources.ITM_ALL, itmAll);
+                topicItems.Add(ReportUI.Resources.ITM_ALL, allInfoItem);
 
-                itmAll.Selected += ITM_All_Selected;
-                itemAll.Selected += Tree_SysInfo_Sel;
+                allInfoItem.Selected += GroupItem_Selected;
+                summaryItem.Selected += SummaryItem_Selected;
 
-                itemAll.Tag = bData.SystemInfo;
-                hash_cat.Add(ReportUI.Resources.CAT_ALL, itemAll);
+                summaryItem.Tag = bData.SystemInfo;
+                categoryItems.Add(ReportUI.Resources.CAT_ALL, summaryItem);
 
-                topicTree.Items.Add(itmAll);
+                topicTree.Items.Add(allInfoItem);
 
                 foreach (var item in bData.SystemInfo.SortedArray(
                     new PropertyComparer<DataModel.SystemInfoItem>("Topic")))
                 {
-                    if (hash.ContainsKey(item.Topic))
+                    if (topicItems.ContainsKey(item.Topic))
                     {
                         continue;
                     }
@@ -76,7 +76,7 @@ namespace Jalrerel.ReportUI.XAML
                         Header = item.Topic
                     };
 
-                    itmCat.Selected += ITM_All_Selected;
+                    itmCat.Selected += GroupItem_Selected;
 
                     var con = new Object[] { item.Topic };
                     var catItems = bData.SystemInfo.SortedArray(new PropertyComparer<DataModel.SystemInfoItem>("Category"),
@@ -86,7 +86,7 @@ namespace Jalrerel.ReportUI.XAML
 
                     foreach (var cat in catItems)
                     {
-                        if (hash_cat.ContainsKey(item.Topic + '-' + cat.Category))
+                        if (categoryItems.ContainsKey(item.Topic + '-' + cat.Category))
                         {
                             continue;
                         }
@@ -122,24 +122,24 @@ namespace Jalrerel.ReportUI.XAML
                             }
                         }
 
-                        var cnt = new[] { "Topic", "Category" };
-                        var con2 = new Object[] { item.Topic, cat.Category };
-                        var subItems = catColl.SortedArray(null, cnt, con2);
+                        var filterProperties = new[] { "Topic", "Category" };
+                        var filterValues = new Object[] { item.Topic, cat.Category };
+                        var subItems = catColl.SortedArray(null, filterProperties, filterValues);
 
                         if (catSubItemsColl.Count > 1)
                         {
                             foreach (var si in catSubItemsColl.SortedArray(new PropertyComparer<DataModel.SystemInfoItem>(
                                 "Instance")))
                             {
-                                var i = new TreeViewItem
+                                var instanceItem = new TreeViewItem
                                 {
                                     Header = si.Value,
                                     Tag = si.Instance
                                 };
 
-                                i.Selected += Lst_Items_SelectedItemChanged;
+                                instanceItem.Selected += TreeItem_Selected;
 
-                                itmCategory.Items.Add(i);
+                                itmCategory.Items.Add(instanceItem);
                             }
                         }
 
@@ -149,23 +149,23 @@ namespace Jalrerel.ReportUI.XAML
 
                             if (itmCategory.Items.Count <= 0)
                             {
-                                itmCategory.Selected += Lst_Items_SelectedItemChanged;
+                                itmCategory.Selected += TreeItem_Selected;
                             }
                             else
                             {
-                                itmCategory.Selected += ITM_All_Selected;
+                                itmCategory.Selected += GroupItem_Selected;
                             }
                             itmCat.Items.Add(itmCategory);
                         }
-                        hash_cat.Add(item.Topic + '-' + cat.Category, itmCategory);
+                        categoryItems.Add(item.Topic + '-' + cat.Category, itmCategory);
                     }
                     topicTree.Items.Add(itmCat);
-                    hash.Add(item.Topic, itmCat);
+                    topicItems.Add(item.Topic, itmCat);
                 }
             }
         }
 
-        void ITM_All_Selected(object sender, RoutedEventArgs e)
+        void GroupItem_Selected(object sender, RoutedEventArgs e)
         {
             if (e.OriginalSource != null)
             {
@@ -173,15 +173,15 @@ namespace Jalrerel.ReportUI.XAML
                     ||
                     ((TreeViewItem)e.OriginalSource).Items.Count > 0))
                 {
-                    Lst_Items_SelectedItemChanged(null);
+                    ShowItems(null);
                 }
             }
         }
 
-        void Lst_Items_SelectedItemChanged(object sender, RoutedEventArgs e)
+        void TreeItem_Selected(object sender, RoutedEventArgs e)
         {
             var itm = sender as TreeViewItem;
-            Lst_Items_SelectedItemChanged(null);
+            ShowItems(null);
             if (itm != null)
             {
                 if (itm.Tag is DataModel.SystemInfoItem[])
@@ -190,7 +190,7 @@ namespace Jalrerel.ReportUI.XAML
                     var bColl = new ObservableCollection<DataModel.SystemInfoItem>(bData);
 
                     bData = bColl.SortedArray(new PropertyComparer<DataModel.SystemInfoItem>("Header"));
-                    Lst_Items_SelectedItemChanged(bData);
+                    ShowItems(bData);
                     return;
                 }
                 var catItm = (TreeViewItem)itm.Parent;
@@ -200,11 +200,11 @@ namespace Jalrerel.ReportUI.XAML
                 sItm = colItm.SortedArray(new PropertyComparer<DataModel.SystemInfoItem>("Header"),
                     new[] { "Instance" }, contxt2);
 
-                Lst_Items_SelectedItemChanged(sItm);
+                ShowItems(sItm);
             }
         }
 
-        void Lst_Items_SelectedItemChanged(DataModel.SystemInfoItem[] si)
+        void ShowItems(DataModel.SystemInfoItem[] si)
         {
             itemList.ItemsSource = si;
             if (si != null)
@@ -215,10 +215,10 @@ namespace Jalrerel.ReportUI.XAML
                     var sv = (ScrollViewer)((Decorator)itm).Child;
                     sv.ScrollToTop();
                 }
-                Lst_Items_Load(this, new RoutedEventArgs());
+                SelectGoToItem(this, new RoutedEventArgs());
             }        }
 
-        void Tree_SysInfo_Sel(object sender, RoutedEventArgs e)
+        void SummaryItem_Selected(object sender, RoutedEventArgs e)
         {
             var itm = sender as TreeViewItem;
             if (itm != null)
@@ -227,7 +227,7 @@ namespace Jalrerel.ReportUI.XAML
                 var data =
                     coll.SortedArray(new PropertyComparer<DataModel.SystemInfoItem>("Header"),
                         new[] { "Category" }, new Object[] { ReportUI.Resources.ITEM_ALL });
-                Lst_Items_SelectedItemChanged(data);
+                ShowItems(data);
             }
         }
 
@@ -237,7 +237,7 @@ namespace Jalrerel.ReportUI.XAML
         {
             var tmp = _lastSelected;
             _lastSelected = null;
-            Lst_Systems_SelectedItemChanged(tmp);
+            ShowSystem(tmp);
         }
 
         public UIElement Control
@@ -245,7 +245,7 @@ namespace Jalrerel.ReportUI.XAML
             get { return this; }
         }
 
-        void Srch_Search(object sender, RoutedEventArgs e)
+        void SearchBox_Search(object sender, RoutedEventArgs e)
         {
             var tb = (WPF.SearchTextBox)sender;
 
@@ -264,14 +264,14 @@ namespace Jalrerel.ReportUI.XAML
 
             Plugin.Application.WriteLog("Search to: " + srchTxt);
 
-            var stCat = -1;
+            var selectedIndex = -1;
             if (itemList.SelectedItem != null)
             {
-                stCat = itemList.SelectedIndex;
+                selectedIndex = itemList.SelectedIndex;
             }
             var ix = -9999999;
 
-            if (topicTree.SelectedItem == null || itemList.Items.Count <= 0 || stCat == -1)
+            if (topicTree.SelectedItem == null || itemList.Items.Count <= 0 || selectedIndex == -1)
             {
                 ix = 0;
             }
@@ -296,7 +296,7 @@ namespace Jalrerel.ReportUI.XAML
 
                         foreach (var s in v)
                         {
-                            if (ix <= stCat)
+                            if (ix <= selectedIndex)
                             {
                                 ix++;
                                 continue;
@@ -304,7 +304,7 @@ namespace Jalrerel.ReportUI.XAML
                             if ((s.Category.ToLower().Contains(srchTxt) && s.Header.Equals(ReportUI.Resources.ITE_CSNAMEPING))
                                 || (s.Header.ToLower().Contains(srchTxt) || s.Value.ToLower().Contains(srchTxt)))
                             {
-                                Lst_Items_GoTo(s);
+                                GoToItem(s);
                                 _isSearching = false;
                                 return;
                             }
@@ -329,7 +329,7 @@ namespace Jalrerel.ReportUI.XAML
 
                             foreach (var s in v)
                             {
-                                if (ix <= stCat)
+                                if (ix <= selectedIndex)
                                 {
                                     ix++;
                                     continue;
@@ -337,7 +337,7 @@ namespace Jalrerel.ReportUI.XAML
                                 if ((s.Category.ToLower().Contains(srchTxt) && s.Header.Equals(ReportUI.Resources.ITE_CSNAMEPING))
                                     || (s.Header.ToLower().Contains(srchTxt) || s.Value.ToLower().Contains(srchTxt)))
                                 {
-                                    Lst_Items_GoTo(s);
+                                    GoToItem(s);
                                     _isSearching = false;
                                     return;
                                 }
@@ -352,7 +352,7 @@ namespace Jalrerel.ReportUI.XAML
             {
                 itemList.SelectedItem = null;
                 _isSearching = false;
-                Srch_Search(sender, e);
+                SearchBox_Search(sender, e);
                 return;
             }
 
@@ -373,7 +373,7 @@ namespace Jalrerel.ReportUI.XAML
             return null;
         }
 
-        void Lst_Items_GoTo(DataModel.SystemInfoItem itm)
+        void GoToItem(DataModel.SystemInfoItem itm)
         {
             var cat = GetTreeItem(itm.Topic, topicTree.Items);
             var subCat = GetTreeItem(itm.Category, cat.Items);
@@ -393,7 +393,7 @@ namespace Jalrerel.ReportUI.XAML
             cat.IsExpanded = true;
         }
 
-        void Lst_Items_Load(object sender, RoutedEventArgs e)
+        void SelectGoToItem(object sender, RoutedEventArgs e)
         {
             if (_goToItem != null)
             {
@@ -403,25 +403,25 @@ namespace Jalrerel.ReportUI.XAML
             }
         }
 
-        void Search_KeyDown(object sender, KeyEventArgs e)
+        void SearchBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return || e.Key == Key.F3)
             {
-                Srch_Search(sender, e);
+                SearchBox_Search(sender, e);
             }
         }
 
-        void This_KeyDown(object sender, KeyEventArgs e)
+        void ItemList_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.F3)
             {
-                Srch_Search(searchBox, e);
+                SearchBox_Search(searchBox, e);
             }
         }
 
         public bool IsTabSelected { get; set; }
 
-        void Lst_Items_SelectedItemChanged(object sender, SelectionChangedEventArgs e)
+        void ItemList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
         }
 
@@ -430,36 +430,36 @@ namespace Jalrerel.ReportUI.XAML
             if (bli != null)
             {
                 if (IsTabSelected && bli.System.Name.Equals(ReportUI.Resources.LOCALDEVICENAME) && !Plugin.Application.Data.IsExtendedSysInfoReady
-                 && pWin == null)
+                 && progressWindow == null)
                 {
-                    pWin = new ProgressWindow();
-                    lock (pWin)
+                    progressWindow = new ProgressWindow();
+                    lock (progressWindow)
                     {
-                        pWin.Show();
+                        progressWindow.Show();
                         Plugin.Application.Data.RequestExtendedSysInfo();
-                        pWin.Closed += PWin_Closed;
-                        pWin.Close();
+                        progressWindow.Closed += ProgressWindow_Closed;
+                        progressWindow.Close();
 
                     }
                 }
-                Lst_Systems_SelectedItemChanged(bli.System.GUID);
+                ShowSystem(bli.System.GUID);
                 return;
             }
-            Lst_Systems_SelectedItemChanged(null);
+            ShowSystem(null);
         }
 
-        void PWin_Closed(object sender, EventArgs e)
+        void ProgressWindow_Closed(object sender, EventArgs e)
         {
             Plugin.Application.Data.SaveLibrary();
-            pWin = null;
+            progressWindow = null;
         }
 
-        void _TxtBlock_ToolTipOpening(object sender, ToolTipEventArgs e)
+        void HeaderText_ToolTipOpening(object sender, ToolTipEventArgs e)
         {
             var dataItem = (DataModel.SystemInfoItem)((TextBlock)sender).DataContext;
 
             var pan = (DockPanel)((TextBlock)sender).ToolTip;
-            var tbTill = (TextBlock)pan.Children[0];
+            var tbTitle = (TextBlock)pan.Children[0];
             var tbText = (TextBlock)pan.Children[2];
 
             var key = DataModel.SystemInfoDictionary.BuildKey(dataItem.Topic, dataItem.Category, dataItem.Header);
@@ -470,12 +470,12 @@ namespace Jalrerel.ReportUI.XAML
             if (text == null)
             {
                 tbText.Text = "TID: ";
-                tbTill.Text = dataItem.Header;
+                tbTitle.Text = dataItem.Header;
                 return;
             }
 
             tbText.Text = text;
-            tbTill.Text = dataItem.Header;
+            tbTitle.Text = dataItem.Header;
         }
 
         #endregion
