@@ -82,7 +82,7 @@ namespace Jalrerel.ReportUI.XAML
 
             this.SystemItems = new ObservableCollection<SystemItem>();
 
-            this.SystemList.SelectionChanged += new SelectionChangedEventHandler(oListView_SelectionChanged);
+            this.SystemList.SelectionChanged += new SelectionChangedEventHandler(SystemList_SelectionChanged);
 
             this.Loaded += new RoutedEventHandler(Overview_Loaded);
 
@@ -108,18 +108,18 @@ namespace Jalrerel.ReportUI.XAML
                 if (listViewSortCol == null)
                 {
                     // set a default sort
-                    oHdr_Click_Auto(((GridView)this.SystemList.View).Columns[0].Header, new RoutedEventArgs());
-                    oHdr_Click_Auto(((GridView)this.SystemList.View).Columns[0].Header, new RoutedEventArgs());
+                    SortByColumn(((GridView)this.SystemList.View).Columns[0].Header, new RoutedEventArgs());
+                    SortByColumn(((GridView)this.SystemList.View).Columns[0].Header, new RoutedEventArgs());
                 }
             }
         }
 
-        private void oHdr_Click_Auto(object sender, RoutedEventArgs e)
+        private void SortByColumn(object sender, RoutedEventArgs e)
         {
             GridViewColumnHeader column = sender as GridViewColumnHeader;
 
             ListCollectionView view = CollectionViewSource.GetDefaultView(this.SystemList.ItemsSource) as ListCollectionView;
-            SortUtils.PropertyComparer<SystemItem> priorComparer = (SortUtils.PropertyComparer<SystemItem>)column.Tag;
+            SortUtils.PropertyComparer<SystemItem> comparer = (SortUtils.PropertyComparer<SystemItem>)column.Tag;
 
             //remove the adorner from the old column
             if (listViewSortCol != null)
@@ -130,21 +130,21 @@ namespace Jalrerel.ReportUI.XAML
 
             //replace the sort parameters
             ListSortDirection newDir = ListSortDirection.Ascending;
-            priorComparer.Reversed = true;
+            comparer.Reversed = true;
             if (listViewSortCol == column && listViewSortAdorner.Direction == newDir)
             {
                 newDir = ListSortDirection.Descending;
-                priorComparer.Reversed = false;
+                comparer.Reversed = false;
             }
             listViewSortCol = column;
             listViewSortAdorner = new SortAdorner(listViewSortCol, newDir);
             AdornerLayer.GetAdornerLayer(listViewSortCol).Add(listViewSortAdorner);
 
-            view.CustomSort = priorComparer;
+            view.CustomSort = comparer;
             this.SystemList.Items.Refresh();
         }
 
-        void oListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        void SystemList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (this.QuickReport != null)
             {
@@ -302,7 +302,7 @@ namespace Jalrerel.ReportUI.XAML
                 // Note: PropertyName is set on SystemItem
                 hdrSystem.Tag = new NETXPF.Library.SortUtils.PropertyComparer<SystemItem>("SystemName");
 
-                hdrSystem.Click += new RoutedEventHandler(oHdr_Click);
+                hdrSystem.Click += new RoutedEventHandler(ColumnHeader_Click);
 
                 hdrSystem.Padding = new Thickness(6, 4, 8, 4);
 
@@ -334,7 +334,7 @@ namespace Jalrerel.ReportUI.XAML
                         // Note: PropertyName & PropertyIndexer is set on SystemItem
                         hdrColumn.Tag = new NETXPF.Library.SortUtils.PropertyComparer<SystemItem> { PropertyName = "Results", PropertyIndexers = new object[] { cnt } };
 
-                        hdrColumn.Click += new RoutedEventHandler(oHdr_Click);
+                        hdrColumn.Click += new RoutedEventHandler(ColumnHeader_Click);
 
                         hdrColumn.Padding = new Thickness(6, 4, 8, 4);
                         hdrColumn.ToolTip = new ToolTip { Content = new TextBlock { Text = osc.Description } };
@@ -342,7 +342,7 @@ namespace Jalrerel.ReportUI.XAML
                         GridViewColumn gvc = new GridViewColumn();
                         gvc.Width = 120;
                         gvc.Header = hdrColumn;
-                        gvc.CellTemplate = (DataTemplate)this.RootPanel.Resources["" + Jalrerel.PluginSDK.Constants.PrefixUniqueDataTemplate + cnt];
+                        gvc.CellTemplate = (DataTemplate)this.RootPanel.Resources[Jalrerel.PluginSDK.Constants.PrefixUniqueDataTemplate + cnt];
                         gridView.Columns.Add(gvc);
 
                         cnt++;
@@ -385,10 +385,10 @@ namespace Jalrerel.ReportUI.XAML
         /// </summary>
         /// <param name="sender">the GridViewColumnHeader that triggered the event.</param>
         /// <param name="e">the event args.</param>
-        private void oHdr_Click(object sender, RoutedEventArgs e)
+        private void ColumnHeader_Click(object sender, RoutedEventArgs e)
         {
             Plugin.Application.WriteLog("User clicked on a column header to interactively change the sorting of the list results.");
-            oHdr_Click_Auto(sender, e);
+            SortByColumn(sender, e);
         }
 
         /// <summary>
@@ -407,15 +407,15 @@ namespace Jalrerel.ReportUI.XAML
                 localMax[iResCnt] = 0;
             }
 
-            foreach (Baseline base2 in this.report.Baselines)
+            foreach (Baseline baseline in this.report.Baselines)
             {
                 int j = 0;
-                foreach (CompositeResult compOsc2 in base2.Results)
+                foreach (CompositeResult compOsc in baseline.Results)
                 {
-                    if (compOsc2.ID >= 10)
+                    if (compOsc.ID >= 10)
                         continue;
 
-                    Result osc = compOsc2.Root;
+                    Result osc = compOsc.Root;
                     if (osc.Value > localMax[j])
                     {
                         localMax[j] = osc.Value;
@@ -426,19 +426,19 @@ namespace Jalrerel.ReportUI.XAML
 
             int k = 0;
 
-            foreach (Baseline base2 in this.report.Baselines)
+            foreach (Baseline baseline in this.report.Baselines)
             {
-                this.SystemItems.Add(new SystemItem { SystemName = base2.Name});
-                this.SystemItems[k].Results = new ResultItem[base2.Results.Count];
-                this.SystemItems[k].Baseline = base2;
+                this.SystemItems.Add(new SystemItem { SystemName = baseline.Name});
+                this.SystemItems[k].Results = new ResultItem[baseline.Results.Count];
+                this.SystemItems[k].Baseline = baseline;
 
                 int l = 0;
-                foreach (CompositeResult compOsc3 in base2.Results)
+                foreach (CompositeResult compOsc in baseline.Results)
                 {
-                    if (compOsc3.ID >= 10)
+                    if (compOsc.ID >= 10)
                         continue;
 
-                    Result osc = compOsc3.Root;
+                    Result osc = compOsc.Root;
                     this.SystemItems[k].Results[l] = new ResultItem();
                     this.SystemItems[k].Results[l].ResultText = (String)new FormattingConverter().Convert(osc.Value, typeof(String), "0.####", System.Globalization.CultureInfo.CurrentCulture);
 
