@@ -14,7 +14,7 @@ namespace Jalrerel.ReportUI {
     using System.Reflection;
     using NETXPF.Library;
     
-    public partial class BaselineManager : System.Windows.Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
+    public partial class BaselineManager : System.Windows.Window {
         
         public BaselineManager() {
             this.Icon = BitmapFrame.Create(new System.Uri("pack://application:,,,/BenchmarkRatings;component/art/console.ico"));

@@ -243,14 +243,12 @@ namespace Jalrerel.ReportUI
         {
             // Each call builds a new ChartViewer and blocks until it closes, so its tree shows the
             // data as it is when opened.
-            ChartViewer Previewer = new ChartViewer();
-            Previewer.ShowDialog();
+            new ChartViewer().ShowDialog();
         }
 
         void view_base_Execute(object sender, EventArgs e)
         {
-            BaselineManager Previewer = new BaselineManager();
-            Previewer.ShowDialog();
+            new BaselineManager().ShowDialog();
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace Jalrerel.ReportUI.Charts {
     using NETXPF.Library;
     using static NETXPF.Library.SortUtils;
     
-    public partial class BarChart : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public partial class BarChart : System.Windows.Controls.UserControl {
 
         public BarChart() {
             this.InitializeComponent();
