@@ -97,22 +97,22 @@ namespace Jalrerel.ReportUI
 
                 String file = dlg.FileName;
                 // Lowercasing lets a name such as CHART.PNG match the encoder tests below.
-                String extention = Path.GetExtension(file).ToLower();
+                String extension = Path.GetExtension(file).ToLower();
                 
                 Plugin.Application.WriteLog("Writing: " + file);
 
                 BitmapEncoder encoder = null;
-                if (extention == ".gif")
+                if (extension == ".gif")
                     encoder = new GifBitmapEncoder();
-                else if (extention == ".png")
+                else if (extension == ".png")
                     encoder = new PngBitmapEncoder();
-                else if (extention == ".jpg" || extention == ".jpeg")
+                else if (extension == ".jpg" || extension == ".jpeg")
                 {
                     JpegBitmapEncoder je = new JpegBitmapEncoder();
                     je.QualityLevel = 96;
                     encoder = je;
                 }
-                else if (extention == ".bmp")
+                else if (extension == ".bmp")
                     encoder = new BmpBitmapEncoder();
                 else
                     encoder = new PngBitmapEncoder();

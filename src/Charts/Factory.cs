@@ -16,12 +16,11 @@ namespace Jalrerel.ReportUI.Charts
         public static BarChart ResultChart(int resultID, Report report)
         {
             BarChart bc = new BarChart();
-            var grid = bc.chartGrid;
-            grid.Background = new LinearGradientBrush(new GradientStopCollection { new GradientStop(Colors.White, 0), new GradientStop(Colors.LightBlue, 2) });
-            CompositeResult sar = Plugin.Application.Data.CurrentBaseline.FindResult(resultID)
+            bc.chartGrid.Background = new LinearGradientBrush(new GradientStopCollection { new GradientStop(Colors.White, 0), new GradientStop(Colors.LightBlue, 2) });
+            CompositeResult compositeResult = Plugin.Application.Data.CurrentBaseline.FindResult(resultID)
                 ?? report.Baselines.Select(b => b.FindResult(resultID)).First(r => r != null);
-            Result result = sar.Root;
-            var name = sar.Header;
+            Result result = compositeResult.Root;
+            var name = compositeResult.Header;
             var unit = result.Unit;
             bc.Title = name + " Scores by SSM";
             bc.ValueLabel = "Score (" + unit + ")";
@@ -39,8 +38,7 @@ namespace Jalrerel.ReportUI.Charts
         public static BarChart SystemGradeChart(SystemGrade gr, Report report)
         {
             BarChart bc = new BarChart();
-            var grid = bc.chartGrid;
-            grid.Background = new LinearGradientBrush(new GradientStopCollection { new GradientStop(Colors.White, 0), new GradientStop(Colors.LightBlue, 2) });
+            bc.chartGrid.Background = new LinearGradientBrush(new GradientStopCollection { new GradientStop(Colors.White, 0), new GradientStop(Colors.LightBlue, 2) });
             bc.Title = gr.Name + " Scores by SSM";
             bc.ValueLabel = "Grade";
             bc.KeyLabel = "Systems";
